@@ -1,4 +1,3 @@
-using Firebase.Database;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
