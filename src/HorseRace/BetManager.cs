@@ -290,7 +290,7 @@ namespace HorseRace
             // All checks passed — apply doubled bets
             foreach (BetData betData in betsToDouble)
             {
-                betData.bet.BackBetAmount(-betData.amount, true);
+                betData.bet.BackBetAmount(-betData.amount, !betData.bet.isSpecialBet);
                 AddBets(betData.bet, betData.amount);
             }
 
