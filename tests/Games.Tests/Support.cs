@@ -41,9 +41,11 @@ namespace Games.Tests
     {
         private static readonly HttpClient http = new HttpClient();
         protected string UserId;
+        protected static string GameId;
 
         protected void Start(string game, bool printer = false)
         {
+            GameId = game == "AlleLio" ? "wbzegyzA" : "horserace";
             UserId = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
             PlayerPrefs.SetString("user_id", UserId);
             if (game == "AlleLio") AlleLio.AlleLioScene.Build(printer);
@@ -53,13 +55,14 @@ namespace Games.Tests
         }
 
         /// <summary>
-        /// HorseRace locks betting from the end of each countdown until its race is over, so this
-        /// waits for a countdown with two seconds or more to go.
+        /// Waits until the next draw is three seconds or more away, so that a ticket stays pending
+        /// for a while. HorseRace also locks betting from the end of each countdown until its race
+        /// is over.
         /// </summary>
         protected static void WaitForBetting()
         {
             Assert.True(Host.RunUntil(() => Find("BetOk").GetComponent<UnityEngine.UI.Button>().interactable
-                && (!Active("Timer") || string.CompareOrdinal(Text("Timer"), "00:02") >= 0), 16), "betting stays locked");
+                && Server("drawtime?gameId=" + GameId).GetProperty("remaining").GetInt32() >= 3, 16), "betting stays locked");
         }
 
         public void Dispose()
@@ -115,6 +118,16 @@ namespace Games.Tests
             return JsonDocument.Parse(text).RootElement;
         }
 
+        protected JsonElement Ticket(string ticketId)
+        {
+            return Server($"ticketdetails?ticketid={ticketId}&id={UserId}").GetProperty("data");
+        }
+
+        protected void WaitForDraw(string ticketId)
+        {
+            Assert.True(Host.RunUntil(() => Ticket(ticketId).GetProperty("status").GetInt32() != 0, 8), "the ticket's draw is run");
+        }
+
         protected float ServerBalance()
         {
             return Server("balance?id=" + UserId).GetProperty("balance").GetSingle();
@@ -135,9 +148,11 @@ namespace Games.Tests
         protected static string PlaceTicket(params string[] stakes)
         {
             WaitForBetting();
+            string before = Active("MessageText") ? Text("MessageText") : "";
             Click(stakes);
             Click("BetOk");
-            return WaitForMessage("placed").Split(' ')[1];
+            Assert.True(Host.RunUntil(() => Active("MessageText") && Text("MessageText").EndsWith(" placed") && Text("MessageText") != before, 5));
+            return Text("MessageText").Split(' ')[1];
         }
 
         protected static string PrintedSince(long length)
