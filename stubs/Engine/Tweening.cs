@@ -7,7 +7,7 @@ namespace DG.Tweening
 {
     public enum Ease { Linear, InQuad, OutQuad, InBack, OutBack }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Incremental }
 
     public enum RotateMode { Fast, FastBeyond360 }
 
@@ -42,8 +42,6 @@ namespace DG.Tweening
 
         public void Kill(bool complete = false)
         {
-            if (killed) return;
-            if (complete) setter(started ? to : (relative ? getter() + endValue : endValue));
             killed = true;
             running.Remove(this);
         }
@@ -72,7 +70,6 @@ namespace DG.Tweening
                 startTime = Time.time;
                 Vector3 step = to - from;
                 if (loopType == LoopType.Incremental) { from = to; to = to + step; }
-                else if (loopType == LoopType.Yoyo) { Vector3 swap = from; from = to; to = swap; }
                 return;
             }
             Kill();
@@ -109,10 +106,10 @@ namespace DG.Tweening
             return new Tween(target, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration);
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
             List<Tween> tweens = Tween.running.FindAll(t => t.target == (object)target);
-            foreach (Tween tween in tweens) tween.Kill(complete);
+            foreach (Tween tween in tweens) tween.Kill();
             return tweens.Count;
         }
     }

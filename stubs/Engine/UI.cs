@@ -87,8 +87,7 @@ namespace TMPro
     {
         public string text = "";
         public UnityEvent<string> onSubmit = new UnityEvent<string>();
-        internal bool focused;
-
-        public void ActivateInputField() { focused = true; }
+        // Focus has no effect here: Host.Type writes into any field.
+        public void ActivateInputField() { }
     }
 }

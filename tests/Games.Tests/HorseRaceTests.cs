@@ -112,6 +112,15 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void RandomIsCappedAtTheCandidates()
+        {
+            Start("HorseRace");
+            HorseRace.BetManager.Instance.PlaceRandomBets(20);
+            Assert.Equal(12, Staked().Length);
+            Assert.Equal(9880, Coins());
+        }
+
+        [Fact]
         public void ClearRefundsAndDoubleIsAllOrNothing()
         {
             Start("HorseRace");
