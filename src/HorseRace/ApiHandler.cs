@@ -238,11 +238,6 @@ namespace HorseRace
             StartCoroutine(Post<ClaimResponse>("/api/app/claimbet", request, response =>
             {
                 UIManager.Instance.ShowMessage(response.message);
-                // The server credits a win only when it is claimed, so the balance counts up.
-                if (response.success)
-                {
-                    FetchDrawBalance();
-                }
             }));
         }
 
@@ -412,7 +407,8 @@ namespace HorseRace
         }
 
         /// <summary>
-        /// The balance is refreshed after every answer to a POST.
+        /// The balance is refreshed after every answer to a POST through FetchDrawBalance, so that
+        /// a claimed win counts up (the server credits a win only when it is claimed).
         /// </summary>
         private IEnumerator Post<T>(string path, object body, Action<T> onResponse)
         {
@@ -423,7 +419,7 @@ namespace HorseRace
                 request.SetRequestHeader("Content-Type", "application/json");
                 yield return Send(request, onResponse);
             }
-            PlayerData.Instance.SetPlayerBalance();
+            FetchDrawBalance();
         }
 
         private IEnumerator Send<T>(UnityWebRequest request, Action<T> onResponse)

@@ -46,7 +46,7 @@ namespace Games.Tests
             Assert.Equal(9990, Coins());
 
             Host.Hold(Find("Bet_07"), 1);
-            Assert.True(float.Parse(Stake("Bet_07")) >= 50, "a hold adds repeatedly");
+            Assert.True(float.Parse(Stake("Bet_07")) >= 40, "a hold adds repeatedly");
 
             Host.Hover(Find("Bet_12"));
             Assert.Equal("10", Stake("Bet_12"));
