@@ -45,21 +45,8 @@ namespace HorseRace
             // Added last on the managers, so that SoundManager is awake before it.
             BetManager betManager = managers.AddComponent<BetManager>();
 
-            GameObject historyItem = Create("HistoryItem", prefabs);
-            ui.historyPrefab = historyItem.AddComponent<HistoryBase>();
-            ui.historyPrefab.m_TimeText = Text("Time", historyItem.transform);
-            ui.historyPrefab.m_Result = Text("Result", historyItem.transform);
-            ui.historyPrefab.m_HorseName = Text("HorseName", historyItem.transform);
-            ui.historyPrefab.m_HorseImage = historyItem.AddComponent<Image>();
-            ui.historyPrefab.m_BoosterImage = Create("Booster", historyItem.transform).AddComponent<Image>();
-
-            GameObject card = Create("LastResult", root.transform);
-            ui.m_LastResultCard = card.AddComponent<HistoryBase_Special>();
-            ui.m_LastResultCard.m_TimeText = Text("Time", card.transform);
-            ui.m_LastResultCard.m_Result = Text("Result", card.transform);
-            ui.m_LastResultCard.m_HorseName = Text("HorseName", card.transform);
-            ui.m_LastResultCard.m_HorseImage = card.AddComponent<Image>();
-            ui.m_LastResultCard.m_BoosterImage = Create("Booster", card.transform).AddComponent<Image>();
+            ui.historyPrefab = Card<HistoryBase>("HistoryItem", prefabs);
+            ui.m_LastResultCard = Card<HistoryBase_Special>("LastResult", root.transform);
 
             List<Button> bettingButtons = new List<Button>();
             Transform chips = Create("Chips", root.transform).transform;
@@ -147,6 +134,21 @@ namespace HorseRace
 
             root.SetActive(true);
             return root;
+        }
+
+        /// <summary>
+        /// A history card: HistoryBase and HistoryBase_Special have the same fields.
+        /// </summary>
+        private static T Card<T>(string name, Transform parent) where T : MonoBehaviour, new()
+        {
+            GameObject card = Create(name, parent);
+            T component = card.AddComponent<T>();
+            Set(component, "m_TimeText", Text("Time", card.transform));
+            Set(component, "m_Result", Text("Result", card.transform));
+            Set(component, "m_HorseName", Text("HorseName", card.transform));
+            Set(component, "m_HorseImage", card.AddComponent<Image>());
+            Set(component, "m_BoosterImage", Create("Booster", card.transform).AddComponent<Image>());
+            return component;
         }
 
         private static BetAmount Position(string name, Transform parent, bool isSpecialBet, List<Button> betable)
