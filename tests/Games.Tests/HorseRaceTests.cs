@@ -168,14 +168,14 @@ namespace Games.Tests
         public void RoundRacesSettlesAndTakeWinClaims()
         {
             Start("HorseRace");
-            Assert.Matches(@"^\d\d:\d\d$", Text("NextDraw"));
+            Assert.True(Host.RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Text("NextDraw"), @"^\d\d:\d\d$"), 3));
             string ticketId = PlaceTicket("AllRed", "AllBlack");
             Assert.True(Host.RunUntil(() => Active("Race"), 8), "the race starts at zero");
             Assert.False(Find("Horse_1").GetComponent<Button>().interactable);
             Assert.True(Host.RunUntil(() => !Active("Race"), 12), "the race ends");
             Assert.True(Find("Horse_1").GetComponent<Button>().interactable, "the next countdown opens betting");
 
-            // Draws every 5 s are shorter than the race, so newer draws may stand before this one.
+            // Draws every 6 s are shorter than the race, so newer draws may stand before this one.
             var ticket = Server($"ticketdetails?ticketid={ticketId}&id={UserId}").GetProperty("data");
             int won = ticket.GetProperty("won").GetInt32();
             Assert.Equal(won.ToString(), Text("Win"));

@@ -16,7 +16,7 @@ namespace Games.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        public const int DrawSeconds = 5;
+        public const int DrawSeconds = 6;
         private readonly WebApplication server;
 
         public ServerFixture()
