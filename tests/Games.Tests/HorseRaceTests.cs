@@ -77,14 +77,8 @@ namespace Games.Tests
             Assert.Empty(Staked());
 
             string ticketId = PlaceTicket("AllHeartBet");
-            JsonDraws(ticketId, out string[] drawnos);
+            string[] drawnos = Ticket(ticketId).GetProperty("draws").EnumerateArray().Select(d => d.GetProperty("drawno").GetString()).ToArray();
             Assert.Equal(new[] { "1", "5", "9" }, drawnos);
-        }
-
-        private void JsonDraws(string ticketId, out string[] drawnos)
-        {
-            drawnos = Server($"ticketdetails?ticketid={ticketId}&id={UserId}").GetProperty("data").GetProperty("draws")
-                .EnumerateArray().Select(d => d.GetProperty("drawno").GetString()).ToArray();
         }
 
         [Fact]

@@ -40,6 +40,7 @@ namespace Games.Tests
     public abstract class SceneTest : IDisposable
     {
         private static readonly HttpClient http = new HttpClient();
+        private static readonly string api = Resources.Load<ApiConfig>("ApiConfig").baseUrl + "/api/app/";
         protected string UserId;
         protected static string GameId;
 
@@ -107,14 +108,14 @@ namespace Games.Tests
 
         protected static JsonElement Server(string pathAndQuery)
         {
-            string text = http.GetStringAsync(Resources.Load<ApiConfig>("ApiConfig").baseUrl + "/api/app/" + pathAndQuery).Result;
+            string text = http.GetStringAsync(api + pathAndQuery).Result;
             return JsonDocument.Parse(text).RootElement;
         }
 
         protected static JsonElement Post(string path, string json)
         {
             var content = new StringContent(json, Encoding.UTF8, "application/json");
-            string text = http.PostAsync(Resources.Load<ApiConfig>("ApiConfig").baseUrl + "/api/app/" + path, content).Result.Content.ReadAsStringAsync().Result;
+            string text = http.PostAsync(api + path, content).Result.Content.ReadAsStringAsync().Result;
             return JsonDocument.Parse(text).RootElement;
         }
 
