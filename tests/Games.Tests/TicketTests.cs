@@ -81,8 +81,7 @@ namespace Games.Tests
 
             Refresh();
             Assert.Equal(Today, Find("HistoryFrom").GetComponent<TMPro.TMP_InputField>().text);
-            Assert.True(Active("Row(Clone)"));
-            Assert.Equal(ServerBalance(), Coins());
+            Assert.True(Host.RunUntil(() => Active("Row(Clone)") && Coins() == ServerBalance(), 3), "history and Coins reload");
         }
 
         [Theory, InlineData("AlleLio"), InlineData("HorseRace")]
