@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public override int GetHashCode() { return base.GetHashCode(); }
 
-        public override string ToString() { return name; }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
@@ -322,7 +320,6 @@ namespace UnityEngine
                 {
                     case WaitForSeconds _: return Time.time >= resumeAt;
                     case AsyncOperation operation: return operation.isDone;
-                    case Coroutine other: return other.done;
                     default: return true;
                 }
             }

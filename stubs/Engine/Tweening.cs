@@ -9,7 +9,7 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Incremental }
 
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { FastBeyond360 }
 
     public class Tween
     {
@@ -101,7 +101,7 @@ namespace DG.Tweening
             return new Tween(target, () => target.localScale, v => target.localScale = v, Vector3.one * endValue, duration);
         }
 
-        public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             return new Tween(target, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration);
         }

@@ -180,8 +180,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 
-        public static float GetFloat(string key) { return HasKey(key) ? Values[key].GetSingle() : 0f; }
-
         public static void SetFloat(string key, float value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 
         public static void Save() { File.WriteAllText(FileName, JsonSerializer.Serialize(Values)); }

@@ -31,8 +31,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
@@ -59,7 +57,7 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left, Right }
 
         public InputButton button;
     }

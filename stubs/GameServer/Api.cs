@@ -1,4 +1,4 @@
-// Stand-in for the betting server's calls under /api/app (DESIGN §3). Every call runs under one lock.
+// Stand-in for the betting server's calls under /api/app. Every call runs under one lock.
 using System.Text.Json;
 
 namespace GameServer;

@@ -6,6 +6,7 @@
 //   whole result; HorseRace 10 x booster x the stake on the winning horse. A stake is a draw's drawtotal.
 // - A user is made on first sight with StartingBalance and the name "Retailer <id>".
 // - Ticket status: 0 Pending (draw not run), 1 Won (unclaimed), 2 Lost, 3 Claimed, 4 Cancelled.
+// - The accounts report's commission is 5 % of the points played (whole points).
 namespace GameServer;
 
 public static class Program

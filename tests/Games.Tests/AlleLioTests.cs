@@ -161,7 +161,7 @@ namespace Games.Tests
             Post("createbet", "{\"userId\":\"" + user + "\",\"gameId\":\"wbzegyzA\",\"draws\":[{\"drawno\":\"42\",\"qty\":30,\"drawtotal\":30}]}");
             PlayerPrefs.SetString("user_id", user);
             AlleLio.AlleLioScene.Build(false);
-            Assert.True(Host.RunUntil(() => Text("Coins") == "9970.00" && Text("Roulette") != "", 5));
+            Assert.True(Host.RunUntil(() => Text("Coins") == "9970.00" && Text("Roulette") != "" && Stake("Bet_42") != "", 5));
 
             string newest = Server("lastresults?gameId=wbzegyzA&limit=10").GetProperty("data")[0].GetProperty("result").GetString();
             Assert.Equal(newest, Text("Roulette"));

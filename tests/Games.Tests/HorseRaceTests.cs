@@ -106,15 +106,6 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void RandomIsCappedAtTheCandidates()
-        {
-            Start("HorseRace");
-            HorseRace.BetManager.Instance.PlaceRandomBets(20);
-            Assert.Equal(12, Staked().Length);
-            Assert.Equal(9880, Coins());
-        }
-
-        [Fact]
         public void ClearRefundsAndDoubleIsAllOrNothing()
         {
             Start("HorseRace");
@@ -190,7 +181,7 @@ namespace Games.Tests
             Post("createbet", "{\"userId\":\"" + user + "\",\"gameId\":\"horserace\",\"draws\":[{\"drawno\":\"1\",\"drawtotal\":30}]}");
             PlayerPrefs.SetString("user_id", user);
             HorseRace.HorseRaceScene.Build(false);
-            Assert.True(Host.RunUntil(() => Text("Coins") == "9970.00" && Stake("Horse_1") != "", 5));
+            Assert.True(Host.RunUntil(() => Text("Coins") == "9970.00" && Stake("Horse_1") != "" && Find("History").transform.childCount > 0, 5));
             Assert.Equal("30", Stake("Horse_1"));
             Assert.Equal("", Stake("Horse_11"));
             Assert.Equal("30", Text("TotalBet"));

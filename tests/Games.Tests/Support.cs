@@ -58,11 +58,13 @@ namespace Games.Tests
         /// <summary>
         /// Waits until the next draw is three seconds or more away, so that a ticket stays pending
         /// for a while. HorseRace also locks betting from the end of each countdown until its race
-        /// is over.
+        /// is over, and its countdown of whole seconds can end up to a second after the server's
+        /// draw: only while its Timer also reads 3 s or more do both mean the same draw.
         /// </summary>
         protected static void WaitForBetting()
         {
             Assert.True(Host.RunUntil(() => Find("BetOk").GetComponent<UnityEngine.UI.Button>().interactable
+                && (GameId == "wbzegyzA" || TimeSpan.TryParseExact(Text("Timer"), @"mm\:ss", null, out TimeSpan left) && left.TotalSeconds >= 3)
                 && Server("drawtime?gameId=" + GameId).GetProperty("remaining").GetInt32() >= 3, 16), "betting stays locked");
         }
 
@@ -149,6 +151,14 @@ namespace Games.Tests
         protected static string PlaceTicket(params string[] stakes)
         {
             WaitForBetting();
+            return SendTicket(stakes);
+        }
+
+        /// <summary>
+        /// Stakes and sends a ticket without waiting for betting first; returns its id.
+        /// </summary>
+        protected static string SendTicket(params string[] stakes)
+        {
             string before = Active("MessageText") ? Text("MessageText") : "";
             Click(stakes);
             Click("BetOk");

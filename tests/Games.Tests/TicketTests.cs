@@ -11,7 +11,7 @@ namespace Games.Tests
     /// </summary>
     public class TicketTests : SceneTest
     {
-        private static readonly string Today = DateTime.Now.ToString("yyyy-MM-dd");
+        private static string Today => DateTime.Now.ToString("yyyy-MM-dd");
 
         // A stake on every outcome, so that the ticket wins whatever is drawn.
         private static string[] Everything(string game)
@@ -36,10 +36,10 @@ namespace Games.Tests
             Assert.True(Host.RunUntil(() => Active("Row(Clone)"), 5));
         }
 
-        private static void Refresh()
+        private static void Refresh(Func<bool> refreshed)
         {
             Click("HistoryRefresh");
-            Host.Run(0.5f);
+            Assert.True(Host.RunUntil(refreshed, 5), "the history reloads");
         }
 
         [Theory, InlineData("AlleLio"), InlineData("HorseRace")]
@@ -79,7 +79,7 @@ namespace Games.Tests
             Assert.True(Host.RunUntil(() => !Active("Row(Clone)"), 5));
             Assert.False(Active("HistoryNoData"));
 
-            Refresh();
+            Click("HistoryRefresh");
             Assert.Equal(Today, Find("HistoryFrom").GetComponent<TMPro.TMP_InputField>().text);
             Assert.True(Host.RunUntil(() => Active("Row(Clone)") && Coins() == ServerBalance(), 3), "history and Coins reload");
         }
@@ -116,7 +116,7 @@ namespace Games.Tests
 
             string drawn = PlaceTicket(One(game));
             WaitForDraw(drawn);
-            Refresh();
+            Refresh(() => Active("Row(Clone)") && Row(1)[0] == drawn && Row(1)[5] != "Pending");
             Click("Row(Clone)", "CancelTicket");
             Assert.True(Host.RunUntil(() => Active("CancelMessage") && Text("CancelMessageText") == "Ticket already drawn", 3));
         }
@@ -131,7 +131,6 @@ namespace Games.Tests
             Assert.True(win > 0);
             PlaceTicket(One(game));
             OpenInfo();
-            Refresh();
 
             Click("Row(Clone)#2", "ClaimTicket");
             Assert.Contains("claimed", WaitForMessage(won));
@@ -192,7 +191,7 @@ namespace Games.Tests
         {
             Start(game);
             PlaceTicket(One(game));
-            Host.Run(2.5f);
+            Assert.True(Host.RunUntil(() => !Active("Message"), 5), "the message popup closes after 2 s");
             OpenInfo();
             long printed = PrintedLength();
             Click("CancelTicket", "ClaimTicket", "Details", "Reprint");
@@ -202,8 +201,7 @@ namespace Games.Tests
 
             Component panel = Find("InfoPanel").GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().Name == "InfoPanel");
             panel.GetType().GetField("m_BaseUrl").SetValue(panel, "http://127.0.0.1:9");
-            Refresh();
-            Assert.True(Active("HistoryNoData"));
+            Refresh(() => Active("HistoryNoData"));
             Assert.False(Active("Row(Clone)"));
             Click("ResultDetailsTab");
             Assert.True(Host.RunUntil(() => Active("ReportNoData"), 3));
