@@ -24,7 +24,6 @@ namespace HorseRace
 
         private string userId;
         private float winAmount;
-        private string lastTicketId;
         private Coroutine timerCoroutine;
 
         #region API Structures
@@ -212,7 +211,6 @@ namespace HorseRace
             {
                 if (response.success)
                 {
-                    lastTicketId = response.ticketId;
                     UIManager.Instance.ShowMessage($"Ticket {response.ticketId} placed");
                     UIManager.Instance.m_RebetButton.interactable = true;
                     if (isPrinterEnabled)
@@ -242,12 +240,17 @@ namespace HorseRace
         }
 
         /// <summary>
-        /// The take-win popup's button: claims the last ticket created. Its stakes leave the board
-        /// without a refund, as the coins were spent when it was placed.
+        /// The take-win popup's button: claims the whole win that it shows (the sum over all the
+        /// player's tickets of the draw), so every won ticket of the game. The stakes leave the
+        /// board without a refund, as the coins were spent when they were placed.
         /// </summary>
         public void OnTakeWinButtonClicked()
         {
-            OnClaimButtonClicked(lastTicketId);
+            InfoPanel.AllClaimRequest request = new InfoPanel.AllClaimRequest(userId, gameId);
+            StartCoroutine(Post<InfoPanel.AllClaimResponse>("/api/app/allclaimbet", request, response =>
+            {
+                UIManager.Instance.ShowMessage(response.message);
+            }));
             BetManager.Instance.ClearPlayerBetsAndNoReturnCoins();
             UIManager.Instance.m_TakeWinPopUp.SetActive(false);
         }

@@ -154,22 +154,24 @@ namespace Games.Tests
         {
             Start("HorseRace");
             Assert.True(Host.RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Text("NextDraw"), @"^\d\d:\d\d$"), 3));
-            string ticketId = PlaceTicket("AllRed", "AllBlack");
+            // Two tickets for the draw: without a printer the stakes stay on the board for BetOk again.
+            string[] tickets = { PlaceTicket("AllRed", "AllBlack"), SendTicket() };
             Assert.True(Host.RunUntil(() => Active("Race"), 8), "the race starts at zero");
             Assert.False(Find("Horse_1").GetComponent<Button>().interactable);
             Assert.True(Host.RunUntil(() => !Active("Race"), 12), "the race ends");
             Assert.True(Find("Horse_1").GetComponent<Button>().interactable, "the next countdown opens betting");
 
             // Draws every 6 s are shorter than the race, so newer draws may stand before this one.
-            var ticket = Server($"ticketdetails?ticketid={ticketId}&id={UserId}").GetProperty("data");
-            int won = ticket.GetProperty("won").GetInt32();
+            int won = tickets.Sum(t => Ticket(t).GetProperty("won").GetInt32());
             Assert.Equal(won.ToString(), Text("Win"));
-            Assert.True(Host.RunUntil(() => Results("History").Contains(ticket.GetProperty("result").GetString()), 3));
+            string result = Ticket(tickets[0]).GetProperty("result").GetString();
+            Assert.True(Host.RunUntil(() => Results("History").Contains(result), 3));
             Assert.Equal(Results("History")[0], Find("LastResult").transform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.True(Active("TakeWin"));
 
             Click("TakeWin");
-            Assert.True(Host.RunUntil(() => Coins() == 9880 + won, 5), "the balance counts up to include the win");
+            Assert.True(Host.RunUntil(() => Coins() == 9760 + won && Coins() == ServerBalance(), 5), "the balance counts up by the whole win");
+            Assert.All(tickets, t => Assert.Equal("Claimed", Ticket(t).GetProperty("statusName").GetString()));
             Assert.False(Active("TakeWinPopUp"));
         }
 
