@@ -265,9 +265,9 @@ namespace AlleLio
                 newBet.bet = previousBet.bet;
                 newBet.amount = previousBet.amount;
 
-                // Entries are appended without merging, so a position already staked can hold two
-                // entries. GetTotalBetAmount still sums both, and RemoveAll clears both.
-                playerBets.Add(newBet);
+                // Merged through AddBets, so a position already staked keeps one entry and
+                // DoubleBet checks its whole stake against the limit.
+                AddBets(newBet.bet, newBet.amount);
 
                 // Subtract the bet amount from player's coins
                 PlayerData.Instance.SubtractCoins(previousBet.amount);
@@ -301,8 +301,8 @@ namespace AlleLio
 
         /// <summary>
         /// Each entry's amount is added again to its position: 2000 becomes 4000, while 3000 would
-        /// be 6000 and is blocked. All positions are checked first, so nothing doubles unless every
-        /// position fits.
+        /// be 6000 and is blocked. All positions and the coins are checked first, so nothing doubles
+        /// unless every position fits and the coins cover the stakes once more.
         /// </summary>
         public void DoubleBet()
         {
@@ -328,6 +328,14 @@ namespace AlleLio
                 extraBet.amount = entry.amount;
 
                 extraBets.Add(extraBet);
+            }
+
+            // Check if player has enough coins
+            if (PlayerData.Instance.GetTotalCoins() < GetTotalBetAmount())
+            {
+                Debug.Log("Not enough coins to double!");
+                UIManager.Instance.ShowNotEnoughCoins();
+                return;
             }
 
             // Now proceed with the double bet since we know nothing exceeds the limit

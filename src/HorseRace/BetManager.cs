@@ -39,8 +39,8 @@ namespace HorseRace
 
 
         /// <summary>
-        /// AddBets and PlaceGroupBet merge stakes into one entry per position. Rebet and
-        /// RebuildPreviousBets append new entries, so a position can appear more than once.
+        /// AddBets, PlaceGroupBet and Rebet merge stakes into one entry per position.
+        /// RebuildPreviousBets appends new entries, so a position can appear more than once.
         /// </summary>
         public List<BetData> playerBets = new List<BetData>();
         public List<BetData> playerPlacedBets = new List<BetData>();
@@ -215,10 +215,10 @@ namespace HorseRace
             // All checks passed — place the rebet
             foreach (BetData betData in playerRebetsBets)
             {
-                // A new entry is appended rather than merged, so playerBets may hold the same
-                // position twice after a rebet.
+                // Merged through AddBets, so a position already staked keeps one entry and
+                // DoubleBet checks its whole stake against the limit.
                 BetData newBetData = new BetData { bet = betData.bet, amount = betData.amount };
-                playerBets.Add(newBetData);
+                AddBets(newBetData.bet, newBetData.amount);
 
                 if (!betData.bet.isSpecialBet)
                 {
@@ -267,6 +267,7 @@ namespace HorseRace
         /// <summary>
         /// Each position grows by the stake it currently has in playerBets. For example, 50 on a
         /// position needs betAmount + 50 to stay within the limit, and ends with 100 in playerBets.
+        /// The coins must cover the stakes once more, special positions aside.
         /// </summary>
         public void DoubleBet()
         {
@@ -285,6 +286,13 @@ namespace HorseRace
                 // The amounts are copied first. Each position is then doubled by its pre-doubling
                 // stake, and playerBets isn't modified while it is enumerated.
                 betsToDouble.Add(new BetData { bet = betData.bet, amount = betData.amount });
+            }
+
+            if (PlayerData.Instance.GetTotalCoins() < GetTotalBetAmount())
+            {
+                Debug.Log("Not enough coins to double!");
+                UIManager.Instance.ShowNotEnoughCoins();
+                return;
             }
 
             // All checks passed — apply doubled bets

@@ -120,6 +120,20 @@ namespace Games.Tests
             Assert.Equal("", Stake("Bet_07"));
             Assert.Equal("0", Text("TotalBet"));
             Assert.Equal(10000, Coins());
+
+            // Nor when the coins can't pay the stakes once more.
+            for (int i = 0; i < 4; i++) Click("Bet_07", "Bet_08", "Bet_09");
+            Click("Double");
+            Assert.Equal("Not enough coins!", Text("MessageText"));
+            Assert.Equal("2000", Stake("Bet_07"));
+            Assert.Equal(4000, Coins());
+
+            // A rebet onto the sent stakes joins them, so Double checks the whole 3000.
+            Click("Clear");
+            PlaceTicket("Bet_07", "Bet_07", "Bet_07");
+            Click("Rebet", "Double");
+            Assert.Equal("3000", Stake("Bet_07"));
+            Assert.StartsWith("Maximum bet", Text("MessageText"));
         }
 
         [Fact]

@@ -126,6 +126,19 @@ namespace Games.Tests
             Assert.Equal("", Stake("AllHeartBet"));
             Assert.Equal("0", Text("TotalBet"));
             Assert.Equal(10000, Coins());
+
+            // Nor when the coins can't pay the stakes once more.
+            for (int i = 0; i < 4; i++) Click("Horse_1", "Horse_2", "Horse_3");
+            Click("Double");
+            Assert.Equal("Not enough coins!", Text("MessageText"));
+            Assert.Equal("2000", Stake("Horse_1"));
+            Assert.Equal(4000, Coins());
+
+            // A rebet onto the sent stakes joins them, so Double checks the whole 3000.
+            Click("Clear");
+            PlaceTicket("Horse_1", "Horse_1", "Horse_1");
+            Click("Rebet", "Double");
+            Assert.Equal("3000", Stake("Horse_1"));
         }
 
         [Fact]
