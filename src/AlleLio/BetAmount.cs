@@ -116,11 +116,11 @@ namespace AlleLio
             UIManager.Instance.spineTripleFunController.DisableCenterAnim();
             UIManager.Instance.ClearRoulleteValue();
 
-            if (BetManager.Instance.GetTotalBetAmount() >= 0)
+            AddBet(isAll);
+            if (BetManager.Instance.GetTotalBetAmount() > 0)
             {
                 UIManager.Instance.GlowBetOk(true);
             }
-            AddBet(isAll);
         }
 
         public void OnPointerDown(PointerEventData eventData)

@@ -92,7 +92,7 @@ namespace AlleLio
                 Debug.Log($"Base URL set to: {m_BaseUrl}");
             }
 
-            // The no-data markers stay hidden until a request has failed.
+            // The no-data markers stay hidden until a request has failed or found nothing.
             m_HistoryNoData.SetActive(false);
             m_ReportNoData.SetActive(false);
 
@@ -255,7 +255,7 @@ namespace AlleLio
                 var responseWrapper = JsonUtility.FromJson<GameHistoryResponseWrapper>("{\"data\":" + request.downloadHandler.text + "}");
                 var response = responseWrapper.data;
 
-                // A successful but empty list hides the rows without showing the no-data marker.
+                // A successful but empty list hides the rows and shows the no-data marker.
                 if (response.success && response.data != null && response.data.Count > 0)
                 {
                     m_HistoryNoData.SetActive(false);
@@ -271,6 +271,7 @@ namespace AlleLio
                 }
                 else
                 {
+                    m_HistoryNoData.SetActive(true);
                     PrepareRows<GameHistoryData>(gameHistoryContentParent, gameHistoryItemPrefab, 0);
                 }
             }
@@ -309,6 +310,7 @@ namespace AlleLio
                 }
                 else
                 {
+                    m_ReportNoData.SetActive(true);
                     PrepareRows<ReportDetailsData>(reportDetailsContentParent, reportDetailsItemPrefab, 0);
                     Debug.LogWarning($"Failed to load report details: {response.message}");
                 }
@@ -470,7 +472,7 @@ namespace AlleLio
             }
 
             string userId = PlayerPrefs.GetString("user_id");
-            if (!string.IsNullOrEmpty(UIManager.Instance.claimInputManager.claimInputField.text))
+            if (string.IsNullOrEmpty(UIManager.Instance.claimInputManager.claimInputField.text))
             {
                 UIManager.Instance.claimInputManager.claimInputField.text = ticketId;
             }

@@ -237,6 +237,7 @@ namespace HorseRace
                 }
                 else
                 {
+                    m_HistoryNoData.SetActive(true);
                     PrepareRows<GameHistoryData>(gameHistoryContentParent, gameHistoryItemPrefab, 0);
                 }
             }
@@ -307,6 +308,7 @@ namespace HorseRace
                 }
                 else
                 {
+                    m_ReportNoData.SetActive(true);
                     PrepareRows<ReportDetailsData>(reportDetailsContentParent, reportDetailsItemPrefab, 0);
                     Debug.LogWarning("Failed to load report details: " + response.message);
                 }
@@ -480,7 +482,7 @@ namespace HorseRace
             }
             string userId = PlayerPrefs.GetString("user_id");
 
-            if (!String.IsNullOrEmpty(UIManager.Instance.claimInputManager.claimInputField.text))
+            if (String.IsNullOrEmpty(UIManager.Instance.claimInputManager.claimInputField.text))
             {
                 UIManager.Instance.claimInputManager.claimInputField.text = selectedTicketId;
             }

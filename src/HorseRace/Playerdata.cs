@@ -127,12 +127,12 @@ namespace HorseRace
             foreach (int step in sequence)
             {
                 float displayValue = fromInt + step + decimalPart;
-                m_Coins.text = displayValue.ToString("F2");
+                if (m_Coins != null) m_Coins.text = displayValue.ToString("F2");
                 yield return new WaitForSeconds(0.08f);
             }
 
             // ensure correct final display
-            m_Coins.text = toValue.ToString("F2");
+            if (m_Coins != null) m_Coins.text = toValue.ToString("F2");
         }
 
 

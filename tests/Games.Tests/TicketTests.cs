@@ -77,7 +77,7 @@ namespace Games.Tests
             Host.Type(Find("HistoryTo"), yesterday);
             Click("HistoryFetch");
             Assert.True(Host.RunUntil(() => !Active("Row(Clone)"), 5));
-            Assert.False(Active("HistoryNoData"));
+            Assert.True(Active("HistoryNoData"));
 
             Click("HistoryRefresh");
             Assert.Equal(Today, Find("HistoryFrom").GetComponent<TMPro.TMP_InputField>().text);
