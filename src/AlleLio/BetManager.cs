@@ -260,14 +260,9 @@ namespace AlleLio
             // Restore the previous bets
             foreach (BetData previousBet in playerRebetsBets)
             {
-                // Add the bet to the playerBets list
-                BetData newBet = new BetData();
-                newBet.bet = previousBet.bet;
-                newBet.amount = previousBet.amount;
-
-                // Merged through AddBets, so a position already staked keeps one entry and
-                // DoubleBet checks its whole stake against the limit.
-                AddBets(newBet.bet, newBet.amount);
+                // Add the bet to the playerBets list, merged through AddBets, so a position already
+                // staked keeps one entry and DoubleBet checks its whole stake against the limit.
+                AddBets(previousBet.bet, previousBet.amount);
 
                 // Subtract the bet amount from player's coins
                 PlayerData.Instance.SubtractCoins(previousBet.amount);

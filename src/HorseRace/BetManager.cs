@@ -217,8 +217,7 @@ namespace HorseRace
             {
                 // Merged through AddBets, so a position already staked keeps one entry and
                 // DoubleBet checks its whole stake against the limit.
-                BetData newBetData = new BetData { bet = betData.bet, amount = betData.amount };
-                AddBets(newBetData.bet, newBetData.amount);
+                AddBets(betData.bet, betData.amount);
 
                 if (!betData.bet.isSpecialBet)
                 {
