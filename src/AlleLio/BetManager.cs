@@ -381,7 +381,6 @@ namespace AlleLio
         {
             playerPlacedBets.Clear();
 
-            List<string> drawsList = new List<string>();
             List<ApiHandler.SimpleDraw> simpleDrawList = new List<ApiHandler.SimpleDraw>();
 
 
@@ -394,14 +393,10 @@ namespace AlleLio
                 storedBet.amount = betData.amount; // Only store the latest amount for each BetAmount
 
                 playerPlacedBets.Add(storedBet);
-                drawsList.Add($"{name.ToLower()}x{betData.amount}");
                 // Amounts are truncated to int, so a stake of 2.5 is sent as 2.
                 simpleDrawList.Add(new ApiHandler.SimpleDraw { drawno = name, qty = (int)betData.amount, drawtotal = (int)betData.amount });
 
             }
-
-
-            string drawsString = string.Join(",", drawsList);
 
             ApiHandler.Instance.CreateBet(TotalBetToString(), simpleDrawList);
 

@@ -471,7 +471,6 @@ namespace AlleLio
                 return;
             }
 
-            string userId = PlayerPrefs.GetString("user_id");
             if (string.IsNullOrEmpty(UIManager.Instance.claimInputManager.claimInputField.text))
             {
                 UIManager.Instance.claimInputManager.claimInputField.text = ticketId;
@@ -500,7 +499,6 @@ namespace AlleLio
                 Debug.LogWarning("User ID not found in PlayerPrefs.");
                 return;
             }
-            string userId = PlayerPrefs.GetString("user_id");
             ApiHandler.Instance.FetchTicketDetails(ticketId);
         }
         #endregion
@@ -521,7 +519,6 @@ namespace AlleLio
                 Debug.LogWarning("User ID not found in PlayerPrefs.");
                 return;
             }
-            string userId = PlayerPrefs.GetString("user_id");
             ApiHandler.Instance.OnReprintButtonClicked(ticketId);
         }
         #endregion

@@ -419,7 +419,7 @@ namespace HorseRace
                         betAmountComponent.name.EndsWith("_" + drawNo))
                     {
                         // Calculate bet amount from the sumDrawQty
-                        float betAmount = (float)drawQty;
+                        float betAmount = drawQty;
 
                         // Create the bet
                         BetData newBet = new BetData

@@ -480,7 +480,6 @@ namespace HorseRace
                 Debug.LogWarning("User ID not found in PlayerPrefs.");
                 return;
             }
-            string userId = PlayerPrefs.GetString("user_id");
 
             if (String.IsNullOrEmpty(UIManager.Instance.claimInputManager.claimInputField.text))
             {
@@ -509,7 +508,6 @@ namespace HorseRace
                 Debug.LogWarning("User ID not found in PlayerPrefs.");
                 return;
             }
-            string userId = PlayerPrefs.GetString("user_id");
 
             ApiHandler.Instance.FetchTicketDetails(selectedTicketId);
         }
@@ -531,7 +529,6 @@ namespace HorseRace
                 Debug.LogWarning("User ID not found in PlayerPrefs.");
                 return;
             }
-            string userId = PlayerPrefs.GetString("user_id");
             ApiHandler.Instance.OnReprintButtonClicked(selectedTicketId);
         }
 
