@@ -96,7 +96,7 @@ namespace AlleLio
             Button("CloseDetails", detailsPanel.transform, () => detailsPanel.SetActive(false));
 
             DatePicker[] pickers;
-            ui.infoPanel = InfoPanel<InfoPanel, GameHistoryData, ReportDetailsData>(root.transform, prefabs, "wbzegyzA", out pickers);
+            ui.infoPanel = InfoPanel<InfoPanel, GameHistoryData, ReportDetailsData>(root.transform, prefabs, api.gameId, out pickers);
             ui.m_FromHistoryDatePicker = pickers[0];
             ui.m_ToHistoryDatePicker = pickers[1];
             ui.m_FromReportDatePicker = pickers[2];

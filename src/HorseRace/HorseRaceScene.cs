@@ -124,7 +124,7 @@ namespace HorseRace
             Button("CloseDetails", detailsPanel.transform, () => detailsPanel.SetActive(false));
 
             DatePicker[] pickers;
-            ui.infoPanel = InfoPanel<InfoPanel, GameHistoryData, ReportDetailsData>(root.transform, prefabs, "horserace", out pickers);
+            ui.infoPanel = InfoPanel<InfoPanel, GameHistoryData, ReportDetailsData>(root.transform, prefabs, api.gameId, out pickers);
             ui.m_FromHistoryDatePicker = pickers[0];
             ui.m_ToHistoryDatePicker = pickers[1];
             ui.m_FromReportDatePicker = pickers[2];
